@@ -276,6 +276,15 @@ public class LayerToolsMenu
     public static bool positionEditor; //used for changing between positional shifts and layer switching keys
     bool positionEditorButton;
     bool colorButton;
+    bool fadeoutButton;
+    bool prevSceneButton;
+    bool nextSceneButton;
+    bool restartButton;
+    bool timeBackButton;
+    bool timeOnButton;
+    bool fadeoutHidden; //layers keep depthOpacity instead of fading out
+    int tintColor;
+    static readonly Color[] tintColors = { Color.red, Color.green, Color.blue };
 
     public LayerToolsMenu(MenuScene scene)
     {
@@ -425,6 +434,166 @@ public class LayerToolsMenu
             }
         }
 
+    }
+
+    /// <summary>
+    /// True on the frame the key goes down; button remembers whether it was held the frame before.
+    /// </summary>
+    static bool Pressed(KeyCode key, ref bool button)
+    {
+        bool pressed = Input.GetKey(key) && !button;
+        button = Input.GetKey(key);
+        return pressed;
+    }
+
+    /// <summary>
+    /// Reads the keys once a frame, each acting once a press, in the modes the controls list names
+    /// them; Shift takes a tenth of each step.
+    /// </summary>
+    public void Update()
+    {
+        float step = Input.GetKey(KeyCode.LeftShift) ? 0.1f : 1f;
+        // In position mode the arrows move the image; held Alt gives them back to layers and depth.
+        bool layerKeys = !positionEditor || Input.GetKey(KeyCode.LeftAlt);
+        MenuDepthIllustration layer = scene.depthIllustrations[layerselected];
+
+        if (Pressed(KeyCode.UpArrow, ref upLayerButton))
+        {
+            if (layerKeys)
+            {
+                layerselected = Math.Max(layerselected - 1, 0);
+            }
+            else
+            {
+                layer.pos += new Vector2(0f, 10f * step);
+            }
+            updatePending = true;
+        }
+        if (Pressed(KeyCode.DownArrow, ref downLayerButton))
+        {
+            if (layerKeys)
+            {
+                layerselected = Math.Min(layerselected + 1, depthLabels.Count - 1);
+            }
+            else
+            {
+                layer.pos += new Vector2(0f, -10f * step);
+            }
+            updatePending = true;
+        }
+        if (Pressed(KeyCode.RightArrow, ref upDepthButton))
+        {
+            if (layerKeys)
+            {
+                layer.depth = (float)Math.Round(layer.depth + 0.1f * step, 2);
+            }
+            else
+            {
+                layer.pos += new Vector2(10f * step, 0f);
+            }
+            updatePending = true;
+        }
+        if (Pressed(KeyCode.LeftArrow, ref downDepthButton))
+        {
+            if (layerKeys)
+            {
+                layer.depth = (float)Math.Round(layer.depth - 0.1f * step, 2);
+            }
+            else
+            {
+                layer.pos += new Vector2(-10f * step, 0f);
+            }
+            updatePending = true;
+        }
+        if (Pressed(KeyCode.E, ref shaderPrevButton) && !positionEditor)
+        {
+            SetShader(shaderInt[layerselected] - 1);
+        }
+        if (Pressed(KeyCode.R, ref shaderNextButton) && !positionEditor)
+        {
+            SetShader(shaderInt[layerselected] + 1);
+        }
+        if (Pressed(KeyCode.V, ref logButton) && !positionEditor)
+        {
+            foreach (MenuDepthIllustration illustration in scene.depthIllustrations)
+            {
+                Debug.Log(illustration.fileName + " - " + illustration.depth + " - " + illustration.shader + " - " + illustration.pos);
+            }
+        }
+        if (Pressed(KeyCode.T, ref colorButton) && positionEditor)
+        {
+            tintColor = (tintColor + 1) % tintColors.Length;
+            fuckedUpAssBox.color = tintColors[tintColor];
+        }
+        if (Pressed(KeyCode.Tab, ref positionEditorButton))
+        {
+            positionEditor = !positionEditor;
+            menuTitle.text = "Slideshow Debug Tools Active: " + (positionEditor ? "Position Mode" : "Layer Mode");
+            Plugin.controlsUI.WriteAndClear();
+            Plugin.controlsUI = new LayerControlsUI(scene);
+            updatePending = true;
+        }
+
+        if (scene.menu is SlideShow slideShow)
+        {
+            if (Pressed(KeyCode.D, ref timeBackButton) && !positionEditor)
+            {
+                slideShow.inSceneTime -= step;
+            }
+            if (Pressed(KeyCode.F, ref timeOnButton) && !positionEditor)
+            {
+                slideShow.inSceneTime += step;
+            }
+            if (Pressed(KeyCode.Q, ref fadeoutButton))
+            {
+                fadeoutHidden = !fadeoutHidden;
+            }
+            if (fadeoutHidden)
+            {
+                for (int j = 0; j < depthOpacity.Count; j++)
+                {
+                    scene.depthIllustrations[j].alpha = depthOpacity[j];
+                }
+            }
+            // The next scene gets its own tools on the next frame.
+            if (Pressed(KeyCode.Z, ref prevSceneButton))
+            {
+                slideShow.current = Math.Max(slideShow.current - 2, -1);
+                slideShow.NextScene();
+            }
+            if (Pressed(KeyCode.X, ref nextSceneButton))
+            {
+                slideShow.NextScene();
+            }
+            if (Pressed(KeyCode.C, ref restartButton))
+            {
+                slideShow.current = -1;
+                slideShow.NextScene();
+            }
+            timelineDot.x = timelineEnds[1].x + (timelineEnds[0].x - timelineEnds[1].x) * slideShow.inSceneTime / slideShow.sceneLength;
+        }
+
+        if (updatePending)
+        {
+            for (int j = 0; j < depthLabels.Count; j++)
+            {
+                depthLabels[j].Update(scene, j, layerselected);
+            }
+            updatePending = false;
+        }
+    }
+
+    /// <summary>
+    /// Sets the selected layer's shader and its sprite's shader to entry i of the parallel arrays,
+    /// wrapping at both ends.
+    /// </summary>
+    void SetShader(int i)
+    {
+        i = (i + shaderNames.Length) % shaderNames.Length;
+        shaderInt[layerselected] = i;
+        scene.depthIllustrations[layerselected].shader = new MenuDepthIllustration.MenuShader(shaderNames[i]);
+        scene.depthIllustrations[layerselected].sprite.shader = scene.menu.manager.rainWorld.Shaders[shaderInternalNames[i]];
+        updatePending = true;
     }
 
 }
