@@ -292,6 +292,7 @@ public class LayerToolsMenu
         this.scene = scene;
         // Layer 0 is highlighted first; the first Update pass below relies on this.
         layerselected = 0; //reset controlled layer upon menu open
+        positionEditor = false; //and the mode, which the title below names
         menuTitle = new FLabel(Custom.GetFont(), "Slideshow Debug Tools Active: Layer Mode")
         {
 

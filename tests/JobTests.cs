@@ -22,7 +22,6 @@ public class JobTests
         Plugin.lastSelectedPage = 0;
         ModOptions.ShowDefaults.Value = true;
         ModOptions.ShowButtonColors.Value = true;
-        LayerToolsMenu.positionEditor = false;
         Manager.RequestMainProcessSwitch(ProcessManager.ProcessID.MainMenu);
         Program.Frame();
         Program.Run("click SCENES");
@@ -124,7 +123,9 @@ public class JobTests
     {
         LayerToolsMenu tools = View("Landscape_CC");
         MenuDepthIllustration towers = ((MenuScene)((TestMenuScene)Manager.currentMainLoop).pages[0].subObjects[0]).depthIllustrations[1];
-        Program.Run("key DownArrow");
+        UnityEngine.Input.held.Add(UnityEngine.KeyCode.DownArrow);
+        Program.Run("frames 3"); //held, it acts once
+        UnityEngine.Input.held.Clear();
         Assert.Equal((1f, 1f, 0f), (tools.depthLabels[1].layerInformation.color.r, tools.depthLabels[1].layerInformation.color.g, tools.depthLabels[1].layerInformation.color.b));
         Assert.Equal(1f, tools.depthLabels[0].layerInformation.color.b);
         Program.Run("key RightArrow");
