@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -71,8 +72,7 @@ public static class Program
                 Frame();
                 break;
             case "click": //a button of the current menu, by its text or signal
-                ((Menu.Menu)manager.currentMainLoop).pages.SelectMany(x => x.subObjects).OfType<SimpleButton>()
-                    .First(x => x.menuLabel.text == rest || x.signalText == rest).Clicked();
+                Buttons().First(x => x.menuLabel.text == rest || x.signalText == rest).Clicked();
                 Frame();
                 Frame(); //the first frame of the screen it opens
                 break;
@@ -105,6 +105,9 @@ public static class Program
 
     public static void Frame() => manager.Update(1f / 40f);
 
+    /// <summary>The current menu's buttons, page by page.</summary>
+    public static IEnumerable<SimpleButton> Buttons() => ((Menu.Menu)manager.currentMainLoop).pages.SelectMany(x => x.subObjects).OfType<SimpleButton>();
+
     public static string Screen()
     {
         StringBuilder screen = new();
@@ -122,7 +125,7 @@ public static class Program
         }
         screen.AppendLine("process " + manager.currentMainLoop.ID);
         Print(Futile.stage, screen);
-        foreach (SimpleButton button in ((Menu.Menu)manager.currentMainLoop).pages.SelectMany(x => x.subObjects).OfType<SimpleButton>())
+        foreach (SimpleButton button in Buttons())
         {
             screen.AppendLine($"button \"{button.menuLabel.text}\" [{button.signalText}] {button.pos} {button.labelColor}");
         }

@@ -13,8 +13,7 @@ public class JobTests
 
     static ProcessManager Manager => Program.manager;
 
-    static string[] Scenes() => ((Menu.Menu)Manager.currentMainLoop).pages[0].subObjects.OfType<SimpleButton>()
-        .Select(x => x.signalText).Where(ExtEnum<MenuScene.SceneID>.values.entries.Contains).ToArray();
+    static string[] Scenes() => Program.Buttons().Select(x => x.signalText).Where(ExtEnum<MenuScene.SceneID>.values.entries.Contains).ToArray();
 
     static void OpenList(string filter = "ALL")
     {
@@ -84,7 +83,7 @@ public class JobTests
     public void SceneButtonsTakeTheirSlugcatsColourOnlyWhenAsked()
     {
         OpenList("SLUGCATS FILTER");
-        SimpleButton Red() => ((Menu.Menu)Manager.currentMainLoop).pages[0].subObjects.OfType<SimpleButton>().First(x => x.signalText == "Slugcat_Red");
+        SimpleButton Red() => Program.Buttons().First(x => x.signalText == "Slugcat_Red");
         Assert.Equal("HSL(0, 1, 0.73)", Red().labelColor.ToString());
         ModOptions.ShowButtonColors.Value = false;
         Program.Run("click SLUGCATS FILTER");
