@@ -100,9 +100,9 @@ public class LayerControlsUI
         // appended, so the gap lands after that group.
         int furtherAdjustment = controlLabels.Count - 1;
 
-        // Stays 0 outside slideshows, which puts a second gap after the first label; in slideshows
-        // it is overwritten with the index of the "C - Restart slideshow" label.
-        int furtherAdjustment2 = 0;
+        // Stays -1, matching no label, outside slideshows; in slideshows it is overwritten with the
+        // index of the "C - Restart slideshow" label.
+        int furtherAdjustment2 = -1;
 
         if (scene.menu is Menu.SlideShow)
         {
@@ -762,8 +762,7 @@ public partial class MenuScenesList : Menu.Menu
                     buttonNames.Add("Outro");
                     break;
                 // Built from the other filters' keys, then inverted below, so MISC is every button
-                // none of those keys match. Its list omits some SLUGCATS keys, so those scenes
-                // appear under both filters.
+                // none of those keys match.
                 case "MISC FILTER": //anything that wasn't in any of the categories
                     buttonNames.Add("Endgame");
                     buttonNames.Add("Dream");
@@ -774,6 +773,9 @@ public partial class MenuScenesList : Menu.Menu
                     buttonNames.Add("Ghost");
                     buttonNames.Add("End_");
                     buttonNames.Add("NewDeath");
+                    buttonNames.Add("RedsDeathStatisticsBkg");
+                    buttonNames.Add("Red_Ascend");
+                    buttonNames.Add("SaintMaxKarma");
                     buttonNames.Add("Intro");
                     buttonNames.Add("Outro");
                     break;

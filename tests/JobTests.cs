@@ -73,7 +73,7 @@ public class JobTests
     public void MiscFilterIsEveryButtonNoOtherFilterKeyMatches()
     {
         OpenList("MISC FILTER");
-        Assert.Equal(new[] { "Custom_Yellow_Shore", "MainMenu", "Red_Ascend", "RedsDeathStatisticsBkg", "SaintMaxKarma" }, Scenes());
+        Assert.Equal(new[] { "Custom_Yellow_Shore", "MainMenu" }, Scenes());
         Program.Run("click SLUGCATS FILTER");
         Assert.Contains("Red_Ascend", Scenes());
         Assert.DoesNotContain("MainMenu", Scenes());
@@ -103,7 +103,8 @@ public class JobTests
         Assert.Contains("Slideshow Debug Tools Active: Layer Mode", screen);
         Assert.Contains("sprite pixel (0, 0) RGBA(1, 0, 0, 1) alpha 0.25 Basic", screen);
         Assert.Contains("label \"cc_fog - 2 - Rain\"", screen);
-        Assert.Contains("Up / Down - Navigate layers", screen);
+        Assert.Contains("Up / Down - Navigate layers\" (1086, 216)", screen);
+        Assert.Contains("Left / Right (Shift) - Change depth\" (1086, 196)", screen); //no gap after the first label
         Program.Run("key Escape");
         Assert.IsType<MenuScenesList>(Manager.currentMainLoop);
         Assert.Equal(1, ((MenuScenesList)Manager.currentMainLoop).scenePage);
