@@ -98,11 +98,11 @@ public class LayerControlsUI
 
         // Index of the last base-mode label, taken before the slideshow and shared labels are
         // appended, so the gap lands after that group.
-        int furtherAdjustment = controlLabels.Count - 1;
+        int firstDivider = controlLabels.Count - 1;
 
         // Stays -1, matching no label, outside slideshows; in slideshows it is overwritten with the
         // index of the "C - Restart slideshow" label.
-        int furtherAdjustment2 = -1;
+        int secondDivider = -1;
 
         if (scene.menu is Menu.SlideShow)
         {
@@ -117,7 +117,7 @@ public class LayerControlsUI
 
             // Taken after the three slideshow playback keys and before the keyframe keys, marking
             // the second divider.
-            furtherAdjustment2 = controlLabels.Count - 1;
+            secondDivider = controlLabels.Count - 1;
 
             controlLabels.Add(new FLabel(Custom.GetFont(),
                 scene.menu.manager.rainWorld.inGameTranslator.Translate("M - Opens / closes keyframe editor"))); //controls list
@@ -169,7 +169,7 @@ public class LayerControlsUI
 
         // Starting height is 24 per label, so the first label sits near the top of the box and
         // later labels stack downward from it.
-        float controlAdjustmentCount = (controlLabels.Count * 24);
+        float labelY = (controlLabels.Count * 24);
 
         for (int i = 0; i < controlLabels.Count; i++)
         {
@@ -177,17 +177,17 @@ public class LayerControlsUI
             // Placed 280 left of the right screen edge, inside the 290-wide box anchored at that
             // edge; the 0.01 offset keeps the x off a whole pixel.
             controlLabels[i].x = scene.menu.manager.rainWorld.screenSize.x - 280 + 0.01f;
-            controlLabels[i].y = controlAdjustmentCount;
+            controlLabels[i].y = labelY;
             controlLabels[i].anchorX = 0;
 
             // A divider gap follows the last label of the base key list and, for slideshows, the
             // label before the keyframe group: each such label adds 20 extra units of drop, so the
             // groups read apart.
-            if (i == furtherAdjustment || i == furtherAdjustment2)
+            if (i == firstDivider || i == secondDivider)
             {
-                controlAdjustmentCount = controlAdjustmentCount - 20;
+                labelY = labelY - 20;
             }
-            controlAdjustmentCount = controlAdjustmentCount - 20;
+            labelY = labelY - 20;
 
 
 
@@ -199,7 +199,7 @@ public class LayerControlsUI
     /// Detaches the box and every label from the stage; nothing else releases them, so each
     /// instance must be cleared before another is built.
     /// </summary>
-    internal void WriteAndClear()
+    internal void RemoveSprites()
     {
         controlsBox.RemoveFromContainer();
         foreach (FLabel label in controlLabels)
@@ -212,9 +212,9 @@ public class LayerControlsUI
 public class LayerToolsMenu
 {
     public FLabel menuTitle;
-    private readonly FSprite fuckedUpAssBox;
+    private readonly FSprite backdropBox;
 
-    public FSprite toolBox2;
+    public FSprite toolBox;
 
     /// <summary>
     /// Parallel to shaderInternalNames: the same index in both arrays names the same shader, so
@@ -268,7 +268,7 @@ public class LayerToolsMenu
     public List<LayerVisuals> depthLabels;
 
     private readonly List<float> depthOpacity;
-    public int[] shaderInt;
+    public int[] shaderIndex;
     /// <summary>
     /// Static so LayerVisuals and LayerControlsUI read the same mode without holding a menu
     /// reference.
@@ -303,7 +303,7 @@ public class LayerToolsMenu
         menuTitle.y = scene.menu.manager.rainWorld.screenSize.y - 20f;
         Futile.stage.AddChild(menuTitle);
 
-        fuckedUpAssBox = new FSprite("pixel")
+        backdropBox = new FSprite("pixel")
         {
             scaleX = scene.menu.manager.rainWorld.screenSize.x,
             scaleY = scene.menu.manager.rainWorld.screenSize.y, //fullscreen
@@ -318,9 +318,9 @@ public class LayerToolsMenu
         // Added to the first depth illustration's container rather than the stage, so the tint
         // sits with the scene's own layers; with no container it is never shown, though clearing
         // it still works.
-        scene.depthIllustrations[0].Container?.AddChild(fuckedUpAssBox);
+        scene.depthIllustrations[0].Container?.AddChild(backdropBox);
 
-        toolBox2 = new FSprite("pixel")
+        toolBox = new FSprite("pixel")
         {
             scaleX = 300,
             scaleY = scene.menu.manager.rainWorld.screenSize.y,
@@ -332,17 +332,17 @@ public class LayerToolsMenu
             alpha = 0.7f
         };
 
-        Futile.stage.AddChild(toolBox2);
+        Futile.stage.AddChild(toolBox);
         // Pushes the side panel behind the move editor's position marker so the marker stays
         // visible over it.
         if (scene is SlideShowMenuScene && (scene as SlideShowMenuScene).moveEditor != null)
         {
-            toolBox2.MoveBehindOtherNode((scene as SlideShowMenuScene).moveEditor.mainPosViz);
+            toolBox.MoveBehindOtherNode((scene as SlideShowMenuScene).moveEditor.mainPosViz);
 
         }
 
         // One entry per depth illustration, indexed the same way as depthLabels and depthOpacity.
-        shaderInt = new int[scene.depthIllustrations.Count];
+        shaderIndex = new int[scene.depthIllustrations.Count];
         depthLabels = new List<LayerVisuals>();
         depthOpacity = new List<float>();
 
@@ -350,7 +350,7 @@ public class LayerToolsMenu
         for (int j = 0; j < scene.depthIllustrations.Count; j++)
         { //start populating banners
             // Matches against the readable names; a shader name not in shaderNames stores -1.
-            shaderInt[j] = Array.IndexOf(shaderNames, scene.depthIllustrations[j].shader.ToString());
+            shaderIndex[j] = Array.IndexOf(shaderNames, scene.depthIllustrations[j].shader.ToString());
             depthLabels.Add(new LayerVisuals(scene, j, depthOffset));
             depthOpacity.Add(scene.depthIllustrations[j].alpha);
             // Each layer's label sits 20 units below the previous; depthOffset ends at -20 times
@@ -364,7 +364,7 @@ public class LayerToolsMenu
 
 
         // Only slideshows get the timeline sprites; elsewhere timeline, timelineEnds and
-        // timelineDot stay null, which WriteAndClear checks through timeline.
+        // timelineDot stay null, which RemoveSprites checks through timeline.
         if (scene.menu is Menu.SlideShow)
         { //control displays only if we have timelines to display. GODDAMN
             // 380 wide, anchored at its right end 20 from the screen edge, so it spans from
@@ -414,14 +414,14 @@ public class LayerToolsMenu
 
     }
 
-    public void WriteAndClear()
+    public void RemoveSprites()
     {
         menuTitle.RemoveFromContainer();
-        toolBox2.RemoveFromContainer();
-        fuckedUpAssBox.RemoveFromContainer();
+        toolBox.RemoveFromContainer();
+        backdropBox.RemoveFromContainer();
         for (int i = 0; i < depthLabels.Count; i++)
         {
-            depthLabels[i].WriteAndClear();
+            depthLabels[i].RemoveSprites();
         }
 
         // All three timeline fields are set together, so testing timeline alone covers them.
@@ -508,11 +508,11 @@ public class LayerToolsMenu
         }
         if (Pressed(KeyCode.E, ref shaderPrevButton) && !positionEditor)
         {
-            SetShader(shaderInt[layerselected] - 1);
+            SetShader(shaderIndex[layerselected] - 1);
         }
         if (Pressed(KeyCode.R, ref shaderNextButton) && !positionEditor)
         {
-            SetShader(shaderInt[layerselected] + 1);
+            SetShader(shaderIndex[layerselected] + 1);
         }
         if (Pressed(KeyCode.V, ref logButton) && !positionEditor)
         {
@@ -524,13 +524,13 @@ public class LayerToolsMenu
         if (Pressed(KeyCode.T, ref colorButton) && positionEditor)
         {
             tintColor = (tintColor + 1) % tintColors.Length;
-            fuckedUpAssBox.color = tintColors[tintColor];
+            backdropBox.color = tintColors[tintColor];
         }
         if (Pressed(KeyCode.Tab, ref positionEditorButton))
         {
             positionEditor = !positionEditor;
             menuTitle.text = "Slideshow Debug Tools Active: " + (positionEditor ? "Position Mode" : "Layer Mode");
-            Plugin.controlsUI.WriteAndClear();
+            Plugin.controlsUI.RemoveSprites();
             Plugin.controlsUI = new LayerControlsUI(scene);
             updatePending = true;
         }
@@ -591,7 +591,7 @@ public class LayerToolsMenu
     void SetShader(int i)
     {
         i = (i + shaderNames.Length) % shaderNames.Length;
-        shaderInt[layerselected] = i;
+        shaderIndex[layerselected] = i;
         scene.depthIllustrations[layerselected].shader = new MenuDepthIllustration.MenuShader(shaderNames[i]);
         scene.depthIllustrations[layerselected].sprite.shader = scene.menu.manager.rainWorld.Shaders[shaderInternalNames[i]];
         updatePending = true;
@@ -649,7 +649,7 @@ public class LayerVisuals
             LayerToolsMenu.shaderNames[Array.IndexOf(LayerToolsMenu.shaderInternalNames, scene.depthIllustrations[j].sprite.shader.name)]; //makes the text readable
     }
 
-    public void WriteAndClear()
+    public void RemoveSprites()
     {
         layerInformation.RemoveFromContainer();
     }
@@ -699,12 +699,12 @@ public partial class MenuScenesList : Menu.Menu
         filterButtons = new List<SimpleButton>();
         // Buttons stack downward from 40 below the top minus the margin, 60 apart, each 40 tall,
         // leaving 20 between.
-        float num = manager.rainWorld.options.ScreenSize.y - 40 - margin;
+        float buttonY = manager.rainWorld.options.ScreenSize.y - 40 - margin;
         int i = 0;
-        foreach (string str in filters) //starts loading the buttons
+        foreach (string filter in filters) //starts loading the buttons
         {
             // filterColors must hold at least as many entries as filters, matched by index.
-            filterButton = new SimpleButton(this, pages[0], str, str, new Vector2(margin, num),
+            filterButton = new SimpleButton(this, pages[0], filter, filter, new Vector2(margin, buttonY),
                                                                   new Vector2(manager.rainWorld.options.ScreenSize.x * .32f, 40))
             {
                 rectColor = filterColors[i],
@@ -712,7 +712,7 @@ public partial class MenuScenesList : Menu.Menu
             };
             filterButtons.Add(filterButton);
             pages[0].subObjects.Add(filterButton);
-            num -= 60;
+            buttonY -= 60;
             i++;
         } //LOAD 'EM ALL
     }
@@ -936,9 +936,9 @@ public class ModOptions : OptionsTemplate
 
 
         // One flag per checkbox added above, in the same order.
-        bool[] checkBoxes = new bool[2];
+        bool[] greyedOut = new bool[2];
 
-        DrawCheckBoxes(ref Tabs[currentTab], checkBoxes);
+        DrawCheckBoxes(ref Tabs[currentTab], greyedOut);
 
 
 

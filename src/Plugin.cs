@@ -80,8 +80,8 @@ public class Plugin : BaseUnityPlugin
 
     public static void ClearTools()
     {
-        layerTools?.WriteAndClear();
-        controlsUI?.WriteAndClear();
+        layerTools?.RemoveSprites();
+        controlsUI?.RemoveSprites();
         layerTools = null;
         controlsUI = null;
         toolsScene = null;
