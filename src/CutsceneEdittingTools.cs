@@ -13,7 +13,6 @@ using Menu.Remix.MixedUI;
 
 #pragma warning disable CS0618
 [module: UnverifiableCode]
-#pragma warning disable CS0618
 [assembly: SecurityPermission(SecurityAction.RequestMinimum, SkipVerification = true)]
 #pragma warning restore CS0618
 
@@ -335,9 +334,9 @@ public class LayerToolsMenu
         Futile.stage.AddChild(toolBox);
         // Pushes the side panel behind the move editor's position marker so the marker stays
         // visible over it.
-        if (scene is SlideShowMenuScene && (scene as SlideShowMenuScene).moveEditor != null)
+        if (scene is SlideShowMenuScene slideShowScene && slideShowScene.moveEditor != null)
         {
-            toolBox.MoveBehindOtherNode((scene as SlideShowMenuScene).moveEditor.mainPosViz);
+            toolBox.MoveBehindOtherNode(slideShowScene.moveEditor.mainPosViz);
 
         }
 
